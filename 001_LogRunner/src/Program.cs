@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 using System.Reflection;
 using LogRunner.Framework;
@@ -29,19 +30,29 @@ namespace LogRunner
         {
             MyArgs = new CommandLineArgs(args);
 
-            // Valid just means at least one test file; with none, only usage help is shown and no
-            // tests run.
+            // Valid means at least one test file and no -?; otherwise only usage help is shown and
+            // no tests run.
             if (!MyArgs.ArgsAreValid())
             {
                 Console.Out.WriteLine(GenerateHelpString(MyArgs));
             }
             else
             {
-                // Build the test runner
-                TestRunner runner = new TestRunner(MyArgs.TestFiles.ToArray());
+                // Send standard output to the -o file; errors stay on standard error.
+                if (MyArgs.OutputPath != null)
+                {
+                    Console.SetOut(new StreamWriter(MyArgs.OutputPath) { AutoFlush = true });
+                }
 
-                // Attach event handlers
+                // Build the test runner
+                TestRunner runner = new TestRunner();
+
+                // Attach event handlers before the test files load, so load failures are reported
                 AttachRunnerEvents(runner);
+                foreach (string testFile in MyArgs.TestFiles)
+                {
+                    runner.AddAssembly(testFile);
+                }
 
                 // Execute tests
                 WriteMessage(GetExecutionHeader(MyArgs.TestFiles.ToArray()));
@@ -57,6 +68,10 @@ namespace LogRunner
         private static void WriteTestResultsXml(TestRunner runner)
         {
             runner.WriteTestResultsXml();
+            if (MyArgs.OutputFormat == "xml")
+            {
+                runner.WriteTestResultsXml(Console.Out);
+            }
         }
 
         private static string GetExecutionHeader(string[] assemblies)
@@ -93,7 +108,9 @@ namespace LogRunner
 
         private static void WriteMessage(string message)
         {
-            Console.Out.WriteLine(message);
+            // With -f xml the output is the results document alone.
+            if (MyArgs.OutputFormat != "xml")
+                Console.Out.WriteLine(message);
         }
 
         private static void WriteError(string message)
@@ -269,7 +286,7 @@ namespace LogRunner
 
             public bool ArgsAreValid()
             {
-                return TestFiles.Count > 0;
+                return TestFiles.Count > 0 && !TestFiles.Contains("-?");
             }
             #endregion
 

@@ -74,14 +74,7 @@ namespace LogRunner
                 if (File.Exists(TestRunner.RESULT_XMLFILE))
                     File.Delete(TestRunner.RESULT_XMLFILE);
                 writer = new StreamWriter(TestRunner.RESULT_XMLFILE);
-                XmlTextWriter xmlWriter = new XmlTextWriter(writer);
-                xmlWriter.Formatting = Formatting.Indented;
-                xmlWriter.WriteStartDocument();
-
-                ResultsXml.WriteTo(xmlWriter);
-
-                xmlWriter.WriteEndDocument();
-
+                WriteTestResultsXml(writer);
             }
             catch { }
             finally
@@ -93,6 +86,21 @@ namespace LogRunner
                     writer = null;
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes the results document, the same tree that TestResult.xml gets, to any writer.
+        /// </summary>
+        public void WriteTestResultsXml(TextWriter writer)
+        {
+            XmlTextWriter xmlWriter = new XmlTextWriter(writer);
+            xmlWriter.Formatting = Formatting.Indented;
+            xmlWriter.WriteStartDocument();
+
+            ResultsXml.WriteTo(xmlWriter);
+
+            xmlWriter.WriteEndDocument();
+            xmlWriter.Flush();
         }
         #endregion
 
@@ -309,9 +317,9 @@ namespace LogRunner
 
             try
             {
-                // LoadFile needs an absolute path.
+                // LoadFrom resolves the assembly's own dependencies from its folder.
                 assemblyPath = Path.GetFullPath(assemblyPath);
-                Assembly tempAssembly = Assembly.LoadFile(assemblyPath);
+                Assembly tempAssembly = Assembly.LoadFrom(assemblyPath);
                 TestAssemblies.Add(tempAssembly.FullName, tempAssembly);
                 return tempAssembly;
             }

@@ -1,4 +1,4 @@
-using NUnit.Framework;
+using LogRunner.Framework;
 using WatiN.Core;
 
 namespace MyWatinSample

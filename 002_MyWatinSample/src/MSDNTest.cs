@@ -1,10 +1,10 @@
-using NUnit.Framework;
+using LogRunner.Framework;
 using WatiN.Core;
 
 namespace MyWatinSample
 {
     /// <summary>
-    /// The whole fixture is skipped by NUnit, so none of these tests run until this attribute is
+    /// The whole fixture is skipped by LogRunner, so none of these tests run until this attribute is
     /// removed.
     /// </summary>
     [Ignore("MSDN site is too slow and times out IE")]
