@@ -62,8 +62,9 @@ namespace LogRunner
             testSuite.AppendChild(ResultDoc.CreateNode(XmlNodeType.Element, "results", nsUri));
 
             // The new suite becomes current even before it is attached, so following test cases go
-            // into it.
+            // into it, and it has no current test until one is added.
             _currentTestSuite = testSuite;
+            _currentTest = null;
 
 
             

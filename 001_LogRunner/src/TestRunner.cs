@@ -62,8 +62,7 @@ namespace LogRunner
 
         /// <summary>
         /// Always writes to the fixed file name in the current working directory, replacing any
-        /// earlier report. Any failure while writing is swallowed, so the file can be missing or
-        /// partial with no error raised.
+        /// earlier report. A failure while writing is raised to the caller.
         /// </summary>
         public void WriteTestResultsXml()
         {
@@ -76,7 +75,6 @@ namespace LogRunner
                 writer = new StreamWriter(TestRunner.RESULT_XMLFILE);
                 WriteTestResultsXml(writer);
             }
-            catch { }
             finally
             {
                 if (writer != null)
@@ -373,13 +371,16 @@ namespace LogRunner
                     Assert.FailedAsserts = new List<FailedAssert>();
                     OnTestStarted(new TestExecutionEventArgs(assemblyName, classUnderTest, methodInfo.Name));
                     // Setup runs inside the try, so a setup failure skips both the test body and
-                    // its teardown.
+                    // its teardown; once setup has run, teardown runs even when the body throws.
                     InvokeMethod(info.TestSetupMethod, info.ClassToTest);
-
-                    InvokeMethod(methodInfo, info.ClassToTest);
-
-                    InvokeMethod(info.TestTeardownMethod, info.ClassToTest);
-
+                    try
+                    {
+                        InvokeMethod(methodInfo, info.ClassToTest);
+                    }
+                    finally
+                    {
+                        InvokeMethod(info.TestTeardownMethod, info.ClassToTest);
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -36,6 +36,13 @@ namespace LogRunner.Tests
         public void ThrowingTest() { throw new InvalidOperationException("thrown on purpose"); }
     }
 
+    [TestFixture]
+    public class FailingFixtureSetUpFixture
+    {
+        [TestFixtureSetUp]
+        public void FixtureSetUp() { Assert.IsTrue(false, "fixture set-up failed"); }
+    }
+
     [Ignore("never runs")]
     [TestFixture]
     public class IgnoredFixture

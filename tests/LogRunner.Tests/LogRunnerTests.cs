@@ -65,8 +65,8 @@ namespace LogRunner.Tests
             Assert.Contains("Execution Error: ThrowingTest\n", run.Error);
             Assert.Contains("\n\tSystem.InvalidOperationException: thrown on purpose\n", run.Error);
             Assert.DoesNotContain("Ignored", run.Out + run.Error);
-            // A failed assert lets its test go on; a test that throws skips its tear-down.
-            Assert.Equal(new[] { "~FixtureSetUp", "~SetUp", "~TearDown", "~SetUp", "~AfterFailedAssert", "~TearDown", "~SetUp", "~FixtureTearDown" },
+            // A failed assert lets its test go on; a test that throws still gets its tear-down.
+            Assert.Equal(new[] { "~FixtureSetUp", "~SetUp", "~TearDown", "~SetUp", "~AfterFailedAssert", "~TearDown", "~SetUp", "~TearDown", "~FixtureTearDown" },
                 run.Error.Split('\n').Where(line => line.StartsWith("~")));
 
             XmlDocument report = LoadXml(Path.Combine(run.WorkDir, "TestResult.xml"));
@@ -74,6 +74,8 @@ namespace LogRunner.Tests
             Assert.Equal(new[] { "PassingTest true", "FailingTest false", "ThrowingTest false" }, TestCases(report));
             Assert.Equal(3, fixture.SelectNodes("results/test-case").Count);
             Assert.Equal("one is not two", fixture.SelectSingleNode("results/test-case[@name='FailingTest']/failures/assert").InnerText);
+            // The next fixture's set-up failure does not land on this fixture's last test.
+            Assert.Single(fixture.SelectNodes("results/test-case[@name='ThrowingTest']/failures/assert"));
         }
 
         [Fact]
@@ -101,7 +103,7 @@ namespace LogRunner.Tests
             // The same assembly given twice is a load failure too; a missing file is skipped silently.
             Assert.Contains("** Assembly Load Failed **\n\tAssembly: \t" + FixtureAssembly + "\n", run.Error);
             Assert.DoesNotContain("missing.dll", run.Error);
-            Assert.Single(Regex.Matches(run.Out, "Fixture Started"));
+            Assert.Single(Regex.Matches(run.Out, "Assembly Tests Started"));
             Assert.Contains("  Complete\n", run.Out);
         }
 

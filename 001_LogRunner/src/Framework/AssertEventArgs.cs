@@ -14,11 +14,10 @@ namespace LogRunner.Framework
         }
 
         /// <summary>
-        /// Success is passed as true, so no failure is created or logged even though a FailedAssert
-        /// is supplied.
+        /// A supplied FailedAssert means a failed check, so its failure is attached and logged.
         /// </summary>
         public AssertEventArgs(string assertType, FailedAssert assertFailure)
-            :this (assertType, true, assertFailure.Message, assertFailure.AssemblyName, assertFailure.TestFixture, assertFailure.TestName)
+            :this (assertType, false, assertFailure.Message, assertFailure.AssemblyName, assertFailure.TestFixture, assertFailure.TestName)
         {
         }        
 
