@@ -84,7 +84,7 @@ namespace LogRunner
                 assemblyNames.AppendFormat("\t{0}\n", s);
             }
             return string.Format(format, 
-                Convert.ToString(DateTime.Now.ToLongDateString()), 
+                DateTime.Now.ToLongDateString(), 
                 assemblyNames.ToString());
         }
 
@@ -248,8 +248,7 @@ namespace LogRunner
 
             public string ToHelpString()
             {
-                string format = " [-o <file>] [-f plain|xml] <test_fixture_file_list>\r\n\r\n-o \tOutput File name/path.  If not specifed output to std out\r\n-f \tFormat for output - xml or plain (default)\r\n-wr \tWrite XML results to file TestResult.xml\r\n-? \tDisplay help\r\n";
-                return format;
+                return " [-o <file>] [-f plain|xml] <test_fixture_file_list>\r\n\r\n-o \tOutput File name/path.  If not specifed output to std out\r\n-f \tFormat for output - xml or plain (default)\r\n-wr \tWrite XML results to file TestResult.xml\r\n-? \tDisplay help\r\n";
             }
 
             public override string ToString()

@@ -21,10 +21,10 @@ namespace LogRunner.Framework
         }
 
         /// <summary>
-        /// Leaves the assembly name null; the cast picks the four-argument overload.
+        /// Leaves the assembly name null.
         /// </summary>
         public FailedAssert(string testFixture, string testName, string message)
-            : this((string)null, testFixture, testName, message)
+            : this(null, testFixture, testName, message)
         {
         }
 

@@ -36,8 +36,8 @@ namespace LogRunner.Framework
             : this(assemblyName, null, null)
         { }
 
-        public TestExecutionEventArgs(string assemblyName, string textFixtureName)
-            : this(assemblyName, textFixtureName, null)
+        public TestExecutionEventArgs(string assemblyName, string testFixtureName)
+            : this(assemblyName, testFixtureName, null)
         { }
 
         /// <summary>
